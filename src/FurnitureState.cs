@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds only a selection flag. Nothing shown sets or reads it.
+/// </summary>
+public class FurnitureState : MonoBehaviour
+{
+    public bool isSelected = false;
+}
