@@ -305,8 +305,9 @@ public class FurnitureManager : MonoBehaviour
         }
         
         // The same click that starts placement can confirm it only on a later frame, because
-        // HandleSelection and UpdatePlacement never both run in one Update.
-        if (Input.GetMouseButtonDown(0))
+        // HandleSelection and UpdatePlacement never both run in one Update. A press over UI is left
+        // to its button (Check, Cancel), as in HandleSelection.
+        if (Input.GetMouseButtonDown(0) && !(EventSystem.current != null && EventSystem.current.IsPointerOverGameObject()))
         {
             ConfirmPlacement();
         }
