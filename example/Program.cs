@@ -89,21 +89,21 @@ public static class Host
         Engine.mousePosition = new Vector3(x, y, 0);
     }
 
-    static GameObject Target(string name)
+    /// <summary>The press frame on the UI object: the left button goes down with the pointer on it.</summary>
+    static bool PressOn(string name)
     {
         GameObject target = Find(name);
-        if (target == null) Console.WriteLine($"no UI object '{name}' on the screen");
-        return target;
+        if (target == null) { Console.WriteLine($"no UI object '{name}' on the screen"); return false; }
+        Engine.pointerOver = target;
+        Engine.mousePressed.Add(0);
+        Engine.Frame();
+        return true;
     }
 
     /// <summary>The press frame, then the release frame, in which an interactable button is clicked.</summary>
     static void Press(string name)
     {
-        GameObject target = Target(name);
-        if (target == null) return;
-        Engine.pointerOver = target;
-        Engine.mousePressed.Add(0);
-        Engine.Frame();
+        if (!PressOn(name)) return;
         Engine.pointerEvent = PointerEvent.Release;
         Engine.Frame();
         Engine.pointerOver = null;
@@ -112,11 +112,7 @@ public static class Host
     /// <summary>The press on the object, the drag's start there, the move into the world to X Y, and the drop there.</summary>
     static void Drag(string name, float x, float y)
     {
-        GameObject target = Target(name);
-        if (target == null) return;
-        Engine.pointerOver = target;
-        Engine.mousePressed.Add(0);
-        Engine.Frame();
+        if (!PressOn(name)) return;
         Engine.pointerEvent = PointerEvent.BeginDrag;
         Engine.Frame();
         Pointer(x, y);

@@ -10,7 +10,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public Vector3 position;
     }
 
     public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }

@@ -26,7 +26,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -45,7 +44,6 @@ namespace UnityEngine
 
         public static Quaternion Euler(float x, float y, float z) =>
             new Quaternion(N.Quaternion.CreateFromYawPitchRoll(y * Mathf.Deg2Rad, x * Mathf.Deg2Rad, z * Mathf.Deg2Rad));
-        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
         public static Quaternion AngleAxis(float angle, Vector3 axis) =>
             new Quaternion(N.Quaternion.CreateFromAxisAngle(axis.normalized.N, angle * Mathf.Deg2Rad));
         public static Quaternion Inverse(Quaternion r) => new Quaternion(N.Quaternion.Inverse(r.q));
@@ -66,7 +64,6 @@ namespace UnityEngine
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(a.q * b.q);
         public static Vector3 operator *(Quaternion a, Vector3 v) => Vector3.From(N.Vector3.Transform(v.N, a.q));
-        public override string ToString() => eulerAngles.ToString();
     }
 
     public struct Ray
@@ -141,12 +138,10 @@ namespace UnityEngine
         public static float Max(float a, float b) => System.MathF.Max(a, b);
         public static float Sqrt(float f) => System.MathF.Sqrt(f);
         public static float Tan(float f) => System.MathF.Tan(f);
-        public static float Clamp(float v, float lo, float hi) => v < lo ? lo : v > hi ? hi : v;
     }
 
     /// <summary>Only held as an Inspector field; nothing filters by it.</summary>
     public struct LayerMask
     {
-        public int value;
     }
 }

@@ -33,8 +33,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public float distance;
-        public Vector3 point;
     }
 
     public static class Physics
@@ -50,7 +48,7 @@ namespace UnityEngine
                 if (!b.Contains(ray.origin) && b.IntersectRay(ray, out float d) && d < best)
                 {
                     best = d;
-                    hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+                    hit = new RaycastHit { collider = c };
                 }
             }
             return hit.collider != null;

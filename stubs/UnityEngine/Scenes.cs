@@ -17,7 +17,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 {
     public struct AsyncOperationHandle
     {
-        public object key;
     }
 }
 
@@ -35,7 +34,7 @@ namespace UnityEngine.AddressableAssets
                 Debug.LogError($"Addressables: no scene under the key '{key}'.");
             else
                 Engine.pendingScene = k;
-            return new AsyncOperationHandle { key = key };
+            return new AsyncOperationHandle();
         }
     }
 }
