@@ -66,8 +66,10 @@ public static class Scenes
         Ui("Label", itemButton, typeof(Text));
         Ui("Icon", itemButton, typeof(Image));
         Engine.MarkPrefab(itemButton);
-        GameObject chair = Piece("Chair", new Vector3(0.5f, 1f, 0.5f)), sofa = Piece("Sofa", new Vector3(2f, 0.9f, 0.9f));
-        GameObject table = Piece("Table", new Vector3(1.2f, 0.75f, 0.8f)), lamp = Piece("Floor Lamp", new Vector3(0.4f, 1.6f, 0.4f));
+        // FurnitureManager lifts a piece by half its height, so its pieces have their pivot at their centre.
+        float pivot = furnitureManager ? 0.5f : 0f;
+        GameObject chair = Piece("Chair", new Vector3(0.5f, 1f, 0.5f), pivot), sofa = Piece("Sofa", new Vector3(2f, 0.9f, 0.9f), pivot);
+        GameObject table = Piece("Table", new Vector3(1.2f, 0.75f, 0.8f), pivot), lamp = Piece("Floor Lamp", new Vector3(0.4f, 1.6f, 0.4f), pivot);
 
         if (furnitureManager)
         {
@@ -181,22 +183,22 @@ public static class Scenes
         return go.GetComponent<Button>();
     }
 
-    /// <summary>A box whose pivot is at its bottom, with a renderer and a collider of its size.</summary>
-    static GameObject Box(string name, GameObject parent, Vector3 position, Vector3 size, bool renderer = true)
+    /// <summary>A box with a renderer and a collider of its size, its pivot at its bottom or, with pivot 0.5, its centre.</summary>
+    static GameObject Box(string name, GameObject parent, Vector3 position, Vector3 size, bool renderer = true, float pivot = 0)
     {
         GameObject go = new GameObject(name, typeof(BoxCollider));
         if (parent != null) go.transform.SetParent(parent.transform, false);
         go.transform.localPosition = position;
-        var local = new Bounds(new Vector3(0, size.y / 2, 0), size);
+        var local = new Bounds(new Vector3(0, size.y * (0.5f - pivot), 0), size);
         go.GetComponent<BoxCollider>().center = local.center;
         go.GetComponent<BoxCollider>().size = size;
         if (renderer) go.AddComponent<Renderer>().localBounds = local;
         return go;
     }
 
-    static GameObject Piece(string name, Vector3 size)
+    static GameObject Piece(string name, Vector3 size, float pivot)
     {
-        GameObject piece = Box(name, null, Vector3.zero, size);
+        GameObject piece = Box(name, null, Vector3.zero, size, true, pivot);
         piece.tag = "Furniture";
         Engine.MarkPrefab(piece);
         return piece;
