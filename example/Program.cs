@@ -44,7 +44,7 @@ public static class Host
                 case "hold": Key(w[1], (int)N(2)); break;
                 case "mouse": Pointer(N(1), N(2)); Engine.Frame(); break;
                 case "click":
-                    if (w.Length > 2) Pointer(N(1), N(2)); else Pointer(Engine.mousePosition.x, Engine.mousePosition.y);
+                    if (w.Length > 2) Pointer(N(1), N(2)); else Engine.pointerOver = null;
                     Engine.mousePressed.Add(0);
                     Engine.Frame();
                     break;

@@ -25,6 +25,10 @@ public class JobTests
     static void Near(Vector3 expected, Vector3 actual, float within = 0.01f) =>
         Assert.True((expected - actual).magnitude < within, $"expected {expected}, got {actual}");
 
+    /// <summary>Where the camera shows the object's pivot, without the depth.</summary>
+    static Vector3 ScreenPoint(Camera cam, GameObject go) =>
+        Vector3.Scale(cam.WorldToScreenPoint(go.transform.position), new Vector3(1, 1, 0));
+
     static void ClickOn(GameObject go)
     {
         Vector3 s = Engine.ShowingCamera().WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
@@ -46,7 +50,7 @@ public class JobTests
         Assert.Null(cam.transform.parent);
         Near(new Vector3(0, 3.02f, 1.5f), cam.transform.position);   // top-down over the piece's start, 1.5 ahead
         Assert.Equal(0, chair.transform.eulerAngles.y, 1);
-        Near(new Vector3(400, 200, 0), Vector3.Scale(cam.WorldToScreenPoint(chair.transform.position), new Vector3(1, 1, 0)), 3);
+        Near(new Vector3(400, 200, 0), ScreenPoint(cam, chair), 3);
         Assert.False(Shown("DragIcon"));
         Near(new Vector3(400, 200, 0), The<FurnitureSystem>().dragIconImage.transform.position);
 
@@ -115,7 +119,7 @@ public class JobTests
         Assert.NotNull(World("Grid"));
         Do("mouse 400 400", "scroll 0.1");
         GameObject chair = World("Chair(Clone)");
-        Near(new Vector3(400, 400, 0), Vector3.Scale(cam.WorldToScreenPoint(chair.transform.position), new Vector3(1, 1, 0)), 1);
+        Near(new Vector3(400, 400, 0), ScreenPoint(cam, chair), 1);
         Assert.Equal(15, chair.transform.eulerAngles.y, 1);
 
         Do("press Check");
@@ -134,7 +138,7 @@ public class JobTests
         GameObject sofa = World("Sofa(Clone)");
         Assert.True(Shown("Check"));
         Do("mouse 350 320");
-        Near(new Vector3(350, 320, 0), Vector3.Scale(Camera.main.WorldToScreenPoint(sofa.transform.position), new Vector3(1, 1, 0)), 1);
+        Near(new Vector3(350, 320, 0), ScreenPoint(Camera.main, sofa), 1);
         Do("press Cancel");
         Assert.Null(World("Sofa(Clone)"));
         Assert.False(Camera.main.orthographic);

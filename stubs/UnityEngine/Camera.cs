@@ -19,10 +19,12 @@ namespace UnityEngine
         public static Camera main =>
             Engine.Live().Where(go => go.CompareTag("MainCamera")).Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 
-        // Half the view's width and height at distance 1 (perspective) or in world units (orthographic).
+        // Half the view's height at distance 1 (perspective) or in world units (orthographic).
+        float halfHeight => orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+
+        // The screen point's offset from the view's centre, at distance 1 or in world units.
         Vector3 HalfView(Vector3 screen)
         {
-            float halfHeight = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float nx = screen.x / Screen.width * 2f - 1f, ny = screen.y / Screen.height * 2f - 1f;
             return new Vector3(nx * halfHeight * Screen.width / Screen.height, ny * halfHeight, 1f);
         }
@@ -47,9 +49,8 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 world)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (world - transform.position);
-            float halfHeight = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * local.z;
-            float halfWidth = halfHeight * Screen.width / Screen.height;
-            return new Vector3((local.x / halfWidth + 1f) * 0.5f * Screen.width, (local.y / halfHeight + 1f) * 0.5f * Screen.height, local.z);
+            float halfH = orthographic ? halfHeight : halfHeight * local.z, halfW = halfH * Screen.width / Screen.height;
+            return new Vector3((local.x / halfW + 1f) * 0.5f * Screen.width, (local.y / halfH + 1f) * 0.5f * Screen.height, local.z);
         }
     }
 }

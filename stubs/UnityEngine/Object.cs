@@ -28,7 +28,7 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Copy(original, parent);
 
         public static T FindFirstObjectByType<T>() where T : Object =>
-            Engine.Live().SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+            Engine.LiveComponents<T>().FirstOrDefault();
     }
 
     public class GameObject : Object

@@ -42,7 +42,7 @@ namespace UnityEngine
         {
             hit = default;
             float best = float.MaxValue;
-            foreach (Collider c in Engine.Live().SelectMany(go => go.components).OfType<Collider>().Where(c => c.enabled))
+            foreach (Collider c in Engine.LiveComponents<Collider>().Where(c => c.enabled))
             {
                 Bounds b = c.bounds;
                 if (!b.Contains(ray.origin) && b.IntersectRay(ray, out float d) && d < best)
