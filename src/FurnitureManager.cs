@@ -58,6 +58,11 @@ public class FurnitureManager : MonoBehaviour
     
     private List<Collider> disabledColliders = new List<Collider>();
 
+    // Set by Move, so Cancel puts the existing piece back instead of destroying it.
+    private bool isMovingExisting = false;
+    private Vector3 movingFromPosition;
+    private Quaternion movingFromRotation;
+
     [System.Serializable]
     public class FurnitureCategory
     {
@@ -153,7 +158,7 @@ public class FurnitureManager : MonoBehaviour
 
     void SetupCategoryButtons()
     {
-        UnityEngine.UI.Button[] catButtons = categoryPanel.GetComponentsInChildren<UnityEngine.UI.Button>();
+        UnityEngine.UI.Button[] catButtons = categoryPanel.GetComponentsInChildren<UnityEngine.UI.Button>(true);
 
         // Categories with no matching child button get no handler, and extra buttons stay unwired.
         for (int i = 0; i < categories.Count; i++)
@@ -234,6 +239,7 @@ public class FurnitureManager : MonoBehaviour
         if (currentObject != null) Destroy(currentObject);
 
         currentObject = Instantiate(data.prefab);
+        isMovingExisting = false;
         DisableColliders(currentObject);
 
         // Both flags stay set until FinalizeDrop clears isDragging. Either flag keeps
@@ -381,9 +387,15 @@ public class FurnitureManager : MonoBehaviour
 
     public void CancelPlacement()
     {
-        // Cancelling destroys the held object. For a piece moved through StartMovingSelected, this
-        // removes the existing furniture rather than restoring it.
-        if (currentObject != null) Destroy(currentObject);
+        // Cancelling destroys a new piece. A piece moved through StartMovingSelected goes back to
+        // where it was, with its colliders on again.
+        if (currentObject != null && isMovingExisting)
+        {
+            currentObject.transform.position = movingFromPosition;
+            currentObject.transform.rotation = movingFromRotation;
+            EnableColliders();
+        }
+        else if (currentObject != null) Destroy(currentObject);
         currentObject = null;
 
         isPlacing = false;
@@ -443,6 +455,9 @@ public class FurnitureManager : MonoBehaviour
         if (selectedObject == null) return;
         
         currentObject = selectedObject;
+        isMovingExisting = true;
+        movingFromPosition = currentObject.transform.position;
+        movingFromRotation = currentObject.transform.rotation;
         DisableColliders(currentObject);
         // isDragging stays false here, so moving an existing piece runs UpdatePlacement through
         // isPlacing alone.

@@ -53,10 +53,15 @@ public class FurnitureProximityInteract : MonoBehaviour
             combined.Encapsulate(renderers[i].bounds);
 
         Vector3 localCenter = transform.InverseTransformPoint(combined.center);
-        // World bounds are converted into the object's local space. Abs undoes the sign flips that
-        // rotations and negative scales cause.
-        Vector3 localSize = transform.InverseTransformVector(combined.size);
-        localSize = new Vector3(Mathf.Abs(localSize.x), Mathf.Abs(localSize.y), Mathf.Abs(localSize.z));
+        // World bounds are converted into the object's local space one world axis at a time, and the
+        // absolute parts are summed, so a rotation widens the box instead of letting the axes cancel.
+        Vector3 sizeX = transform.InverseTransformVector(new Vector3(combined.size.x, 0f, 0f));
+        Vector3 sizeY = transform.InverseTransformVector(new Vector3(0f, combined.size.y, 0f));
+        Vector3 sizeZ = transform.InverseTransformVector(new Vector3(0f, 0f, combined.size.z));
+        Vector3 localSize = new Vector3(
+            Mathf.Abs(sizeX.x) + Mathf.Abs(sizeY.x) + Mathf.Abs(sizeZ.x),
+            Mathf.Abs(sizeX.y) + Mathf.Abs(sizeY.y) + Mathf.Abs(sizeZ.y),
+            Mathf.Abs(sizeX.z) + Mathf.Abs(sizeY.z) + Mathf.Abs(sizeZ.z));
         // Padding widens the box on each axis in total, for example 0.3 extra wide, or 0.15 on
         // each side.
         localSize += new Vector3(Mathf.Abs(triggerPadding.x), Mathf.Abs(triggerPadding.y), Mathf.Abs(triggerPadding.z));

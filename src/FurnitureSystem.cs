@@ -175,9 +175,9 @@ public class FurnitureSystem : MonoBehaviour
     // ---------------------
     void SetupCategoryButtons()
     {
-        if (categoryPanel == null) return;   // ⭐ 기본 UI 비활성화 상태면 건너뜀
+        if (categoryPanel == null) return;   // Start has hidden the panel, so inactive buttons are searched too.
 
-        Button[] categoryButtons = categoryPanel.GetComponentsInChildren<Button>();
+        Button[] categoryButtons = categoryPanel.GetComponentsInChildren<Button>(true);
         // Categories without a matching button get no listener and cannot be opened. Buttons
         // beyond the category count are left untouched.
         for (int i = 0; i < categories.Count; i++)

@@ -90,7 +90,8 @@ public class JobTests
     [Fact]
     public void J2_popup_at_a_placed_piece_edits_and_removes_it()
     {
-        Indoors(false, "key Z", "press Seating", "drag Chair 400 200", "key F", "key Z", "walk 0.3 1.2");
+        // Turned 60 degrees, the chair at z 1.45 still reaches the player at z 0.45 with its trigger box.
+        Indoors(false, "key Z", "press Seating", "drag Chair 400 200", "hold R 30", "key F", "key Z", "walk 0 0.45");
         Assert.True(Shown("Remove"));
         Do("walk 0 -3");
         Assert.False(Shown("Remove"));
@@ -150,6 +151,10 @@ public class JobTests
         Assert.True(Shown("Move"));
         ClickOn(World("Floor"));
         Assert.False(Shown("Move"));
+        ClickOn(chair);
+        Vector3 placed = chair.transform.position;
+        Do("press Move", "mouse 500 300", "press Cancel");
+        Near(placed, chair.transform.position);
         ClickOn(chair);
         Do("press Move", "mouse 500 300");
         Assert.True(Camera.main.orthographic);

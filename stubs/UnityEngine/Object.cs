@@ -76,13 +76,13 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
-        /// <summary>This object is always searched; a switched-off child and all under it only with includeInactive.</summary>
+        /// <summary>An object that is not active in the hierarchy, and all under it, only with includeInactive.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
+            if (!includeInactive && !activeInHierarchy) return new T[0];
             var found = new List<T>(components.OfType<T>());
             foreach (Transform child in transform)
-                if (includeInactive || child.gameObject.activeSelf)
-                    found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+                found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
             return found.ToArray();
         }
 
