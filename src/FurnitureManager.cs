@@ -389,13 +389,16 @@ public class FurnitureManager : MonoBehaviour
     {
         // Cancelling destroys a new piece. A piece moved through StartMovingSelected goes back to
         // where it was, with its colliders on again.
-        if (currentObject != null && isMovingExisting)
+        if (currentObject != null)
         {
-            currentObject.transform.position = movingFromPosition;
-            currentObject.transform.rotation = movingFromRotation;
-            EnableColliders();
+            if (isMovingExisting)
+            {
+                currentObject.transform.position = movingFromPosition;
+                currentObject.transform.rotation = movingFromRotation;
+                EnableColliders();
+            }
+            else Destroy(currentObject);
         }
-        else if (currentObject != null) Destroy(currentObject);
         currentObject = null;
 
         isPlacing = false;

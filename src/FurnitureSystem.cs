@@ -175,8 +175,9 @@ public class FurnitureSystem : MonoBehaviour
     // ---------------------
     void SetupCategoryButtons()
     {
-        if (categoryPanel == null) return;   // Start has hidden the panel, so inactive buttons are searched too.
+        if (categoryPanel == null) return;
 
+        // Start has hidden the panel already, so inactive buttons are searched too.
         Button[] categoryButtons = categoryPanel.GetComponentsInChildren<Button>(true);
         // Categories without a matching button get no listener and cannot be opened. Buttons
         // beyond the category count are left untouched.
