@@ -231,11 +231,11 @@ public class FurnitureSystem : MonoBehaviour
             EventTrigger trigger = btn.AddComponent<EventTrigger>();
 
             // Drag Start
-            EventTrigger.Entry entry1 = new EventTrigger.Entry();
-            entry1.eventID = EventTriggerType.BeginDrag;
+            EventTrigger.Entry beginDragEntry = new EventTrigger.Entry();
+            beginDragEntry.eventID = EventTriggerType.BeginDrag;
             // Each BeginDrag instantiates a new object. StartPlacing discards an unconfirmed piece
             // from an earlier drag.
-            entry1.callback.AddListener((data) =>
+            beginDragEntry.callback.AddListener((data) =>
             {
                 StartPlacing(item.prefab);
                 isDraggingUI = true;
@@ -245,28 +245,28 @@ public class FurnitureSystem : MonoBehaviour
             });
 
             // Dragging
-            EventTrigger.Entry entry2 = new EventTrigger.Entry();
-            entry2.eventID = EventTriggerType.Drag;
-            entry2.callback.AddListener((data) =>
+            EventTrigger.Entry dragEntry = new EventTrigger.Entry();
+            dragEntry.eventID = EventTriggerType.Drag;
+            dragEntry.callback.AddListener((data) =>
             {
                 UpdateDragIconPosition();
             });
 
             // EndDrag (마우스 업)
-            EventTrigger.Entry entry3 = new EventTrigger.Entry();
+            EventTrigger.Entry endDragEntry = new EventTrigger.Entry();
             // Dropping only ends the drag. The object stays in placement until F or left click
             // confirms it, or right click cancels it.
-            entry3.eventID = EventTriggerType.EndDrag;
-            entry3.callback.AddListener((data) =>
+            endDragEntry.eventID = EventTriggerType.EndDrag;
+            endDragEntry.callback.AddListener((data) =>
             {
                 // 실제 설치는 클릭/F 로 수행, 배치 모드는 유지
                 isDraggingUI = false;
                 HideDragIcon();
             });
 
-            trigger.triggers.Add(entry1);
-            trigger.triggers.Add(entry2);
-            trigger.triggers.Add(entry3);
+            trigger.triggers.Add(beginDragEntry);
+            trigger.triggers.Add(dragEntry);
+            trigger.triggers.Add(endDragEntry);
         }
     }
 
