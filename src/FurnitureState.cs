@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds only a selection flag. Nothing shown sets or reads it.
+/// Holds only a selection flag. Nothing in these scripts sets or reads it.
 /// </summary>
 public class FurnitureState : MonoBehaviour
 {

@@ -100,9 +100,9 @@ public class FurnitureSystem : MonoBehaviour
 
     // Drag flow flags
     private bool isDraggingUI = false;      // 드래그(아이템 → 월드 드롭) 중
-    private bool destroyCurrentOnCancel = false; // ⭐ true = 새로 배치 (취소 시 destroy), false = 편집 (취소 시 원위치)
+    private bool destroyCurrentOnCancel = false; // true = 새로 배치 (취소 시 destroy), false = 편집 (취소 시 원위치)
 
-    // ⭐ 편집 진입 시점의 원위치/회전 저장 (취소 시 복귀용)
+    // 편집 진입 시점의 원위치/회전 저장 (취소 시 복귀용)
     private Vector3 savedEditPosition;
     private Quaternion savedEditRotation;
 
@@ -201,7 +201,7 @@ public class FurnitureSystem : MonoBehaviour
     {
         if (index < 0 || index >= categories.Count) return;
 
-        // ⭐ UI 미사용 설정이면 아무 일도 하지 않음
+        // UI 미사용 설정이면 아무 일도 하지 않음
         if (categoryPanel == null || itemPanel == null || itemContent == null || itemButtonPrefab == null)
             return;
 
@@ -458,7 +458,7 @@ public class FurnitureSystem : MonoBehaviour
             if (isPlacing) return;    // 배치 중에는 패널 열지 않음
             isUIMode = !isUIMode;
 
-            // ⭐ 기본 UI 미사용 상태면 패널 토글하지 않음
+            // 기본 UI 미사용 상태면 패널 토글하지 않음
             if (categoryPanel) categoryPanel.SetActive(isUIMode);
             if (itemPanel) itemPanel.SetActive(false);
         }
@@ -478,7 +478,7 @@ public class FurnitureSystem : MonoBehaviour
         // An edited object is existing furniture, so cancel restores it instead of destroying it.
         destroyCurrentOnCancel = false;
 
-        // ⭐ 원위치/회전 저장
+        // 원위치/회전 저장
         savedEditPosition = currentObject.transform.position;
         savedEditRotation = currentObject.transform.rotation;
 
@@ -610,7 +610,7 @@ public class FurnitureSystem : MonoBehaviour
     // ---------------------
     public void CancelPlacement()
     {
-        // ⭐ 새로 배치한 경우만 파괴, 편집(Edit) 모드는 원위치로 복귀
+        // 새로 배치한 경우만 파괴, 편집(Edit) 모드는 원위치로 복귀
         if (currentObject)
         {
             if (destroyCurrentOnCancel)
