@@ -22,7 +22,7 @@ namespace UnityEngine.EventSystems
         public static EventSystem current => Object.FindFirstObjectByType<EventSystem>();
 
         /// <summary>True while the host has the pointer on an active UI object.</summary>
-        public bool IsPointerOverGameObject() => Engine.pointerOver != null && Engine.pointerOver.activeInHierarchy;
+        public bool IsPointerOverGameObject() => Engine.ActivePointerOver != null;
     }
 
     public enum EventTriggerType { BeginDrag, Drag, EndDrag }
